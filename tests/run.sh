@@ -7,7 +7,7 @@ top=$(mktemp -d)
 trap 'rm -rf "$top"' EXIT
 line='vendor command 0x0b: 01 00 00 00'
 passed=0 failed=0
-check() { if eval "$2"; then passed=$((passed + 1)); else failed=$((failed + 1)); echo "FAIL: $1"; cat out; fi; }
+check() { if eval "$2"; then passed=$((passed + 1)); else failed=$((failed + 1)); echo "FAIL: $1"; cat out; echo; fi; }
 fresh() {
     cd "$(mktemp -d -p "$top")" && cp "$root/src/bin/Release/net48/Elnenix.RebootCamera.exe" . && mkdir cams
     export NVUSB_CAMERAS=$PWD/cams
