@@ -65,14 +65,14 @@ namespace Elnenix.RebootCamera
             {
                 if (args.Contains("-drive"))
                 {
-                    char driveLetter = 'x';
+                    char driveLetter = '\0';
                     bool lastArg = false;
                     foreach (var arg in args)
                     {
                         if (lastArg == true)
                         {
                             // Takes the first character of the argument after "-drive"; an empty
-                            // argument there throws, and if "-drive" is last the letter stays 'x'.
+                            // argument there throws, and if "-drive" is last no letter is set.
                             driveLetter= arg.ToCharArray()[0];
                             break;
                         }
@@ -80,6 +80,10 @@ namespace Elnenix.RebootCamera
                         {
                             lastArg = true;
                         }
+                    }
+                    if (driveLetter == '\0')
+                    {
+                        return (int)ExitCode.NoCameraConnected;
                     }
                     Console.WriteLine("Running reboot command on " + driveLetter);
                     // The helper is started without waiting, so Success means only that it was
