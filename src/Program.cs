@@ -66,10 +66,10 @@ namespace Elnenix.RebootCamera
                 if (args.Contains("-drive"))
                 {
                     char driveLetter = '\0';
-                    bool lastArg = false;
+                    bool nextIsDriveLetter = false;
                     foreach (var arg in args)
                     {
-                        if (lastArg == true)
+                        if (nextIsDriveLetter == true)
                         {
                             // Takes the first character of the argument after "-drive"; an empty
                             // argument there throws, and if "-drive" is last no letter is set.
@@ -78,7 +78,7 @@ namespace Elnenix.RebootCamera
                         }
                         if (arg == "-drive")
                         {
-                            lastArg = true;
+                            nextIsDriveLetter = true;
                         }
                     }
                     if (driveLetter == '\0')
