@@ -73,7 +73,7 @@ namespace Elnenix.RebootCamera
                         {
                             // Takes the first character of the argument after "-drive"; an empty
                             // argument there throws, and if "-drive" is last no letter is set.
-                            driveLetter= arg.ToCharArray()[0];
+                            driveLetter= arg[0];
                             break;
                         }
                         if (arg == "-drive")
